@@ -29,5 +29,27 @@ namespace IndependentHero.Tests
             Assert.Equal(100, record.dissatisfactionWithClan, 6);
             Assert.Equal(9, record.dissatisfactionWithKingdom, 6);
         }
+
+        [Fact]
+        public void LeadersCountFullRelationWithThemselvesAndFiefsRaiseLoyalty()
+        {
+            Host.Start();
+            Host.World();
+            Hero leader = Host.Get("c_leader");
+            Hero ruler = Host.Get("A_rulers_leader");
+            leader.Clan.NumFiefs = 2;
+            leader.SetPersonalRelation(ruler, -50);
+            Host.Launch();
+
+            Host.Days(1, leader, ruler);
+            HeroLoyalty leaderRecord = HeroIndependence.GetRecord(leader);
+            Assert.True(leaderRecord.isClanLeader && !leaderRecord.isKingdomLeader);
+            Assert.Equal(100, leaderRecord.loyaltyWithClan);//20 + 100, clamped
+            Assert.Equal(-30, leaderRecord.loyaltyWithKingdom);//20 - 50
+            Assert.Equal(-1, leaderRecord.dissatisfactionWithClan, 6);
+            HeroLoyalty rulerRecord = HeroIndependence.GetRecord(ruler);
+            Assert.True(rulerRecord.isKingdomLeader);
+            Assert.Equal(80, rulerRecord.loyaltyWithKingdom);//-20 + 100
+        }
     }
 }

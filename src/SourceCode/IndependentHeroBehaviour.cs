@@ -25,6 +25,7 @@ namespace IndependentHero
         }
         public void CreateOrLoadHeroLoyaltyRecord(CampaignGameStarter campaignGameStarter)
         {         
+            HeroIndependence.heroLoyalties = null;//Records of an earlier campaign don't carry into this one
             SaveManager.LoadFile();//Load data from xml file                    
             if (HeroIndependence.heroLoyalties == null)
                 HeroIndependence.InitRecord();//Init all hero record            
