@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
 using HarmonyLib;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.Core;
@@ -25,7 +27,9 @@ namespace IndependentHero.Tests
         /// </summary>
         public static void Start(string config = null, string uniqueGameId = null)
         {
-            SubModule module = new SubModule();
+            XElement subModule = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "SubModule.xml")).Descendants("SubModule").Single();
+            Assembly dll = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, subModule.Element("DLLName").Attribute("value").Value));
+            object module = Activator.CreateInstance(dll.GetType(subModule.Element("SubModuleClassType").Attribute("value").Value));
             string shipped = File.ReadAllText(ConfigPath);
             new Harmony("independent_hero").UnpatchAll("independent_hero");
             try
@@ -43,7 +47,7 @@ namespace IndependentHero.Tests
             Call(module, "OnGameStart", new Game(new Campaign(uniqueGameId)), new CampaignGameStarter());
         }
 
-        static void Call(SubModule module, string method, params object[] args) =>
+        static void Call(object module, string method, params object[] args) =>
             typeof(SubModule).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(module, BindingFlags.DoNotWrapExceptions, null, args, null);
 
         /// <summary>
