@@ -136,17 +136,18 @@ namespace IndependentHero
 
             if (formNewClanFlag && switchKingdomFlag)//Form new clan and switch kingdom
             {
+                List<Hero> potentialHeroes = GetPotentialHero(hero, true);//Chosen from the kingdom he leaves
                 Clan newClan = CreateClan(hero);
 
                 hero.Clan.Kingdom = kingdomToJoin;
                 HeroDivorce(hero);//Force divorce between hero and spouse
 
-                GatherHeroJoinNewClan(newClan, hero, true);
+                GatherHeroJoinNewClan(newClan, potentialHeroes);
 
                 displayText = new TextObject("{=independent_hero_new_clan_kingdom}{hero} and {heroCount} other heros has formed new clan {clan} and joined {kingdom} from {oldKingdom}");
                 displayText.SetTextVariable("hero", hero.Name);
                 displayText.SetTextVariable("clan", hero.Clan.Name);
-                displayText.SetTextVariable("heroCount", newClan.Heroes.ToList().Count);
+                displayText.SetTextVariable("heroCount", newClan.Heroes.ToList().Count - 1);//Others than the hero
                 displayText.SetTextVariable("kingdom", hero.Clan.Kingdom.Name);
                 displayText.SetTextVariable("oldKingdom", oldKingdom.Name);
 
@@ -179,16 +180,17 @@ namespace IndependentHero
             else if (formNewClanFlag && !switchKingdomFlag)//Form new clan with same kingdom
             {
                 Clan oldClan = hero.Clan;
+                List<Hero> potentialHeroes = GetPotentialHero(hero, false);//Chosen from the clan he leaves
                 Clan newClan = CreateClan(hero);
                 newClan.Kingdom = oldKingdom;
 
                 HeroDivorce(hero);//Force divorce between hero and spouse
 
-                GatherHeroJoinNewClan(newClan, hero, false);
+                GatherHeroJoinNewClan(newClan, potentialHeroes);
 
                 displayText = new TextObject("{=independent_hero_new_clan}{hero} and {heroCount} other heros has formed new clan {clan} divided from {oldClan}");
                 displayText.SetTextVariable("hero", hero.Name);
-                displayText.SetTextVariable("heroCount", newClan.Heroes.ToList().Count);
+                displayText.SetTextVariable("heroCount", newClan.Heroes.ToList().Count - 1);//Others than the hero
                 displayText.SetTextVariable("clan", hero.Clan.Name);
                 displayText.SetTextVariable("oldClan", oldClan.Name);
                 displayColor = new Color(0f, 1f, 0f, 1f);// Normal green color
@@ -343,11 +345,9 @@ namespace IndependentHero
         /// Let X and potential heroes join new clan
         /// </summary>
         /// <param name="clan"></param>
-        /// <param name="hero"></param>
-        /// <param name="IsNewKingdom"></param>
-        internal static void GatherHeroJoinNewClan(Clan clan, Hero hero, bool IsNewKingdom)
+        /// <param name="potentialHeroes"></param>
+        internal static void GatherHeroJoinNewClan(Clan clan, List<Hero> potentialHeroes)
         {
-            List<Hero> potentialHeroes = GetPotentialHero(hero, IsNewKingdom);
             if (potentialHeroes.Count > 0)
                 foreach (Hero joinedHero in  potentialHeroes)//Loop through all potential hero to form a new clan with X hero
                 {
