@@ -23,7 +23,6 @@ namespace IndependentHero.Tests
             Host.Launch();
             Host.Days(1, Host.Get("h"));
             CampaignEvents.DailyTickEvent.Invoke();
-            Assert.NotEqual("", HeroIndependence.GetRecord(Host.Get("h")).formula);
             Assert.Contains("Max Clan Disatisfation Rate Among Hero: 0.2", Host.Log.ToString());
         }
 

@@ -17,7 +17,6 @@ namespace TaleWorlds.Library
 
     public struct Vec2
     {
-        public float X, Y;
         public static readonly Vec2 Zero = new Vec2();
     }
 
