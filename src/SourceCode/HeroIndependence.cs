@@ -241,8 +241,8 @@ namespace IndependentHero
             clan.AlternativeColor2 = BannerManager.GetColor(banner.BannerDataList[0].ColorId2);
             clan.InitializeClan(noneLocalizeName, name, cultureObject, banner, Vec2.Zero);
 
-            System.Reflection.FieldInfo _tierField = (System.Reflection.FieldInfo)Util.GetInstanceField<Clan>(clan, "_tier");
-            _tierField.SetValue(clan, hero.Clan.Tier - 1);//Set clan tier
+            System.Reflection.FieldInfo tierField = Util.GetInstanceField<Clan>(clan, "_tier");
+            tierField.SetValue(clan, hero.Clan.Tier - 1);//Set clan tier
 
             clan.AddRenown(hero.Clan.Renown / 2, true);//Set renown
 

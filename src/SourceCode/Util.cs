@@ -11,7 +11,7 @@ namespace IndependentHero
         /// <param name="instance"></param>
         /// <param name="fieldName"></param>
         /// <returns></returns>
-        internal static object GetInstanceField<T>(T instance, string fieldName)
+        internal static FieldInfo GetInstanceField<T>(T instance, string fieldName)
         {
             return typeof(T).GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
