@@ -47,11 +47,9 @@ namespace IndependentHero
             {
                 return;
             }
-            Config.Config config;
             try
             {
-                config = JsonConvert.DeserializeObject<Config.Config>(System.IO.File.ReadAllText(ConfigFilePath));
-                Config = config;
+                Config = JsonConvert.DeserializeObject<Config.Config>(System.IO.File.ReadAllText(ConfigFilePath));
             }
             catch
             {
