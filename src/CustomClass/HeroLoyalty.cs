@@ -91,11 +91,11 @@ namespace IndependentHero.CustomClass
             float loyaltyFromPersonality = mercy + honor + generosity + valor - calculating;
 
             //Fief
-            int numFiefs = this.hero.Clan.NumFiefs * 10;
+            int fiefPoints = this.hero.Clan.NumFiefs * 10;
             int loyaltyFromFief = -20;
-            if (numFiefs > 0)
+            if (fiefPoints > 0)
             {
-                loyaltyFromFief = numFiefs;
+                loyaltyFromFief = fiefPoints;
             }
 
             float personalityAndFief = loyaltyFromPersonality + loyaltyFromFief;

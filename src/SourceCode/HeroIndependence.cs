@@ -315,10 +315,10 @@ namespace IndependentHero
             {
                 foreach (HeroLoyalty validHeroLoyalty in validHeroLoyalties)
                 {
-                    int d = hero.GetRelation(validHeroLoyalty.hero);
-                    int rd = validHeroLoyalty.hero.GetRelation(validHeroLoyalty.hero.Clan.Leader);
+                    int relationWithHero = hero.GetRelation(validHeroLoyalty.hero);
+                    int relationWithClanLeader = validHeroLoyalty.hero.GetRelation(validHeroLoyalty.hero.Clan.Leader);
 
-                    if (rd > d)//Skip potential hero if relation between leader is higher than hero
+                    if (relationWithClanLeader > relationWithHero)//Skip potential hero if relation between leader is higher than hero
                         continue;
 
                     int familyBonus = 0;
@@ -330,9 +330,9 @@ namespace IndependentHero
                     {
                         familyBonus = 10;
                     }
-                    int n = random.Next(d, 100); // relation between clanLeader & validHeroLoyalty.hero
-                    int m = hero.GetSkillValue(DefaultSkills.Charm) / 10;//Hero charm skill increasement
-                    int sum = n + m + familyBonus;
+                    int n = random.Next(relationWithHero, 100); // relation between clanLeader & validHeroLoyalty.hero
+                    int charmBonus = hero.GetSkillValue(DefaultSkills.Charm) / 10;//Hero charm skill increasement
+                    int sum = n + charmBonus + familyBonus;
                     if (sum >= 100)//Accept
                     {
                         potentialHeroes.Add(validHeroLoyalty.hero);
